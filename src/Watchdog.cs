@@ -22,6 +22,7 @@ namespace Zalsator.Watchdog
 		private Thread _watchThread;
 		private DateTime _restartTime;
 		private Exception _lastException;
+		private DateTime _lastCheck = DateTime.Now;
 
 		const int CSIDL_PROGRAMS = 2;
 		[DllImport("shell32.dll")]
@@ -33,9 +34,9 @@ namespace Zalsator.Watchdog
 		public Watchdog()
 		{
 			_watchThread = new Thread(Watching);
+			_watchThread.IsBackground = true;
 			_watchThread.Start();
-			// Without this handler the loop never sees _running become false and keeps the process
-			// alive after shutdown.
+			// The background thread ends with the process; this handler also stops the loop at shutdown.
 			Application.Current.Exit += new ExitEventHandler(Current_Exit);
 		}
 
@@ -72,6 +73,8 @@ namespace Zalsator.Watchdog
 					{
                         CheckWindowsRestart();
 					}
+					else
+						_lastCheck = DateTime.Now;
 
                     if (_running && _restartEQO)
                     {
@@ -102,12 +105,13 @@ namespace Zalsator.Watchdog
             DateTime time = this.RestartTime;
             bool restart = false;
 
-            //Make sure that the time only matches within the watch dog interval (20sec)
-            DateTime timeToCheck = DateTime.Now.AddMilliseconds(-_checkInterval);
-            DateTime timeToCheck2 = DateTime.Now.AddMilliseconds(-_checkInterval);
+            //Make sure that the time only matches once: after the last check (one interval ago) and up to now
+            DateTime timeToCheck = _lastCheck;
+            DateTime timeToCheck2 = DateTime.Now;
+            _lastCheck = timeToCheck2;
+            DateTime restartToday = timeToCheck2.Date + time.TimeOfDay;
 
-            restart = ((time.Hour >= timeToCheck.Hour) && (time.Hour <= timeToCheck2.Hour)) &&
-                (time.Minute >= timeToCheck.Minute && time.Minute <= timeToCheck2.Minute);
+            restart = restartToday > timeToCheck && restartToday <= timeToCheck2;
 
             if (restart)
             {
@@ -127,7 +131,7 @@ namespace Zalsator.Watchdog
 
 		public static bool IsRunning
 		{
-			get { return FindApplication(); }
+			get { return Process.GetProcessesByName("eqommand").Length > 0; }
 		}
 
 		private static bool FindApplication()
