@@ -103,15 +103,14 @@ namespace Zalsator.Watchdog
         private void CheckWindowsRestart()
         {
             DateTime time = this.RestartTime;
-            bool restart = false;
 
             //Make sure that the time only matches once: after the last check (one interval ago) and up to now
-            DateTime timeToCheck = _lastCheck;
-            DateTime timeToCheck2 = DateTime.Now;
-            _lastCheck = timeToCheck2;
-            DateTime restartToday = timeToCheck2.Date + time.TimeOfDay;
+            DateTime previousCheck = _lastCheck;
+            DateTime now = DateTime.Now;
+            _lastCheck = now;
+            DateTime restartToday = now.Date + time.TimeOfDay;
 
-            restart = restartToday > timeToCheck && restartToday <= timeToCheck2;
+            bool restart = restartToday > previousCheck && restartToday <= now;
 
             if (restart)
             {
