@@ -138,7 +138,7 @@ namespace Zalsator.Watchdog
 			Process[] processes = Process.GetProcesses();
 			foreach (Process proc in processes)
 			{
-				if (proc.ProcessName.ToLower() != ("eqommand").ToLower()) continue;
+				if (proc.ProcessName.ToLower() != "eqommand") continue;
 				// A hung instance is killed and waited on for up to 60 seconds; the search then
 				// continues, so with no responsive instance false is returned and the caller
 				// starts a new one.
@@ -170,11 +170,9 @@ namespace Zalsator.Watchdog
 				{
 					StringBuilder builder = new StringBuilder(260);
 					SHGetSpecialFolderPath(IntPtr.Zero, builder, CSIDL_PROGRAMS, false);
-					string path = builder.ToString();
 					// Points at the ClickOnce shortcut in the Programs menu; Process.Start on it
 					// launches the installed application.
-					path = path + @"\Zalsator\EQOmmand.appref-ms";
-					_path = path;
+					_path = builder.ToString() + @"\Zalsator\EQOmmand.appref-ms";
 				}
 				return _path;
 			}
