@@ -195,16 +195,16 @@ namespace Zalsator.Watchdog
 						txtWarning.Text = "The time is not in a correct format, please use: HH:MM";
 						return false;
 					}
-					string s1 = val.Substring(0, val.IndexOf(':'));
-					string s2 = val.Substring(val.IndexOf(':') + 1);
+					string hourText = val.Substring(0, val.IndexOf(':'));
+					string minuteText = val.Substring(val.IndexOf(':') + 1);
 
-					if (!int.TryParse(s1, out hour))
+					if (!int.TryParse(hourText, out hour))
 					{
 						txtWarning.Text = "The time is not in a correct format, please use: HH:MM";
 						return false;
 					}
 
-					if (!int.TryParse(s2, out minute))
+					if (!int.TryParse(minuteText, out minute))
 					{
 						txtWarning.Text = "The time is not in a correct format, please use: HH:MM";
 						return false;
