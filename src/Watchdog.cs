@@ -104,7 +104,7 @@ namespace Zalsator.Watchdog
         {
             DateTime time = this.RestartTime;
 
-            //Make sure that the time only matches once: after the last check (one interval ago) and up to now
+            //Make sure that the time only matches once: after the last check and up to now
             DateTime previousCheck = _lastCheck;
             DateTime now = DateTime.Now;
             _lastCheck = now;
